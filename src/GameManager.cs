@@ -43,13 +43,13 @@ public class GameManager : MonoBehaviour
     public IEnumerator Timer()
     {
         // Stops at 0:00; starting with 0 seconds, the first tick wraps to 4:59.
-        while (timerMinutes > 0)
+        while (timerMinutes > 0 || timerSeconds > 0)
         {
             //Countdown with clock
             yield return new WaitForSecondsRealtime(1);
             timerSeconds--;
 
-            if (timerSeconds <= 0)
+            if (timerSeconds < 0)
             {
                 timerSeconds = 59;
                 timerMinutes--;
@@ -83,6 +83,15 @@ public class GameManager : MonoBehaviour
     // Run when someone scored.
     public void Kickoff(GoalDetector goal)
     {
+        // A ball in the blue goal scores for red, and in the red goal for blue.
+        if (goal.isBlue)
+        {
+            redScore++;
+        }
+        else
+        {
+            blueScore++;
+        }
         CowManager.Instance.ResetCows();
         BallSpawner.Instance.ResetBall();
     }
