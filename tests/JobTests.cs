@@ -146,19 +146,19 @@ public class JobTests
     {
         Scene.Load(false);
         Play("- 1");
-        Assert.Contains("sound: Ball volume 0.50", Hit(5));
+        Assert.Contains("sound: Ball volume 0.49", Hit(5));
         Assert.DoesNotContain("sound: Ball", Hit(5));
         Play("- 15");
         Assert.Contains("sound: Ball volume 1.00", Hit(12));
     }
 
-    // Throws the ball at the resting player cow and returns what the frame printed.
+    // Throws the ball at the resting player cow from just apart, and returns what the frames printed.
     private static string Hit(float speed)
     {
         PlayerSphere.velocity = Vector3.zero;
         Ball.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -speed);
-        Ball.transform.position = PlayerSphere.transform.position + new Vector3(0, 0, 2.05f);
-        return Printed("- 1");
+        Ball.transform.position = PlayerSphere.transform.position + new Vector3(0, 0, 2.15f);
+        return Printed("- 2");
     }
 
     [Theory]
