@@ -133,6 +133,7 @@ public static class Physics
         }
 
         Collider[] colliders = Colliders().ToArray();
+        Rigidbody[] bodies = colliders.Select(collider => collider.GetComponent<Rigidbody>()).ToArray();
         HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         for (int i = 0; i < colliders.Length; i++)
         {
@@ -140,8 +141,8 @@ public static class Physics
             {
                 Collider a = colliders[i];
                 Collider b = colliders[j];
-                Rigidbody aBody = a.GetComponent<Rigidbody>();
-                Rigidbody bBody = b.GetComponent<Rigidbody>();
+                Rigidbody aBody = bodies[i];
+                Rigidbody bBody = bodies[j];
                 if ((aBody is null && bBody is null) || !Touch(a, b))
                 {
                     continue;
