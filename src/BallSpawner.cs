@@ -19,8 +19,8 @@ public class BallSpawner : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
-        // Runs for the duplicate too, before its Destroy takes effect.
         DontDestroyOnLoad(gameObject);
 
         SpawnBall();

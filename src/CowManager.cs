@@ -35,6 +35,7 @@ public class CowManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
         SpawnCows();
