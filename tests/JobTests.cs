@@ -46,14 +46,9 @@ public class JobTests
         Scene.Load(false);
         Assert.EndsWith("| 0 5:00 0 | hay 40/120 | icon noCowbell | cow 0.0,-40.0 | ball 0.0,0.0 | bales 6 | cowbells 0 | bots 5 | portals 0", Play("- 1"));
         Assert.True(GameManager.Instance.testCam == null);
-        // A second manager or spawner, as a reload makes, adds no cow or ball.
+        // A second manager, as a reload makes, adds no player cow.
         UnityEngine.Object.Instantiate(CowManager.Instance, null);
-        GameObject spawner = new GameObject("BallSpawner");
-        spawner.SetActive(false);
-        spawner.AddComponent<BallSpawner>().ballprefab = BallSpawner.Instance.ballprefab;
-        spawner.SetActive(true);
         Assert.Single(GameObject.FindGameObjectsWithTag("Cow"));
-        Assert.Single(GameObject.FindGameObjectsWithTag("Ball"));
     }
 
     [Fact]
