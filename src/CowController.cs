@@ -16,7 +16,7 @@ public class CowController : MonoBehaviour
     [SerializeField] private LayerMask groundLayer;
 
     public float boostCurrent;
-    private float isBoosting = 1f;
+    private float boostMultiplier = 1f;
     public float maxBoost;
     private float steering;
     private bool isGrounded;
@@ -77,14 +77,14 @@ public class CowController : MonoBehaviour
         // 1 equals no boost effect, allows for boost to be multiplied with currentSpeed in fixed update while not boosting.
         if (Input.GetKey(KeyCode.Space) && boostCurrent > 0)
         {
-            isBoosting = boostPower;
+            boostMultiplier = boostPower;
             boostCurrent -= boostDrain * Time.deltaTime;
             // Caps the boost multiplier at 10 whatever boostPower is set to.
-            isBoosting = Mathf.Clamp(isBoosting, 0, 10);
+            boostMultiplier = Mathf.Clamp(boostMultiplier, 0, 10);
         }
         else
         {
-            isBoosting = 1f;
+            boostMultiplier = 1f;
         }
 
         steering = Input.GetAxisRaw("Horizontal");
@@ -116,8 +116,8 @@ public class CowController : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // isBoosting will be 1 to normally and 10 for when isBooring is 10 (since its 10 by default) and you are boosting.
-        sphereRB.AddForce(transform.forward*currentSpeed*isBoosting, ForceMode.Acceleration);
+        // boostMultiplier is 1 normally and boostPower, capped at 10, while you are boosting.
+        sphereRB.AddForce(transform.forward*currentSpeed*boostMultiplier, ForceMode.Acceleration);
 
         if (sphereRB.velocity.magnitude > maxSpeed)
         {
@@ -140,24 +140,24 @@ public class CowController : MonoBehaviour
         {
             // Each bale gives a third of max boost; the Update clamp trims any excess.
             boostCurrent += maxBoost / 3;
-            Transform closestX = null;
-            // Only spawn points within 35 units count; if none are that close, closestX stays null
-            // and is passed to HayRespawn.
+            Transform closestSpawnPoint = null;
+            // Only spawn points within 35 units count; if none are that close, closestSpawnPoint stays
+            // null and is passed to HayRespawn.
             float closestDistance = 35f;
             
             // From the spawnpoint list, find which is closers to the cowy, respawn hay from there.
-            foreach (Transform x in PowerUpManager.Instance.spawnPoints)
+            foreach (Transform spawnPoint in PowerUpManager.Instance.spawnPoints)
             {
-                float distance = Vector3.Distance(transform.position, x.position);
+                float distance = Vector3.Distance(transform.position, spawnPoint.position);
                 if (distance < closestDistance)
                 {
-                    closestX = x;
+                    closestSpawnPoint = spawnPoint;
                     closestDistance = distance;
                 }
             }
 
             Destroy(collision.gameObject);
-            StartCoroutine(PowerUpManager.Instance.HayRespawn(closestX));
+            StartCoroutine(PowerUpManager.Instance.HayRespawn(closestSpawnPoint));
         }
 
         //if the player doensnt have a cowbell, get one and then destor it to then respawn it.
