@@ -63,7 +63,7 @@ public class BotCowBehaviour : MonoBehaviour
             ballRadiusOffset = ballRadius * 10f;
         }
         // Must run after the offset is chosen, as the target depends on it.
-        target = SetBallTarget();
+        target = GetBallTarget();
 
         if (IsBallAirborne())
         {
@@ -78,7 +78,7 @@ public class BotCowBehaviour : MonoBehaviour
 
     private void FixedUpdate()
     {
-        Vector3 goalTarget = TargetThis(oppositeGoal);
+        Vector3 goalTarget = FlatDirectionTo(oppositeGoal);
         // Scales the target speed by how much the BotCow faces the opposite goal
         float match = Vector3.Dot(transform.forward, goalTarget);
         // A negative dot product, when facing away, flips the sign of targetSpeed.
@@ -142,19 +142,19 @@ public class BotCowBehaviour : MonoBehaviour
     }
 
     // Method to get a point that moves the ball twoards the cows goal.
-    private Vector3 SetBallTarget()
+    private Vector3 GetBallTarget()
     {
         Vector3 oppToBall = ball.position - oppositeGoal.position;
         oppToBall.Normalize();
         // Point past the ball on the far side from the opposite goal, offset by ballRadiusOffset,
         // as a direction from the cow.
-        Vector3 ballTarget = (ball.position) + oppToBall * ballRadiusOffset - transform.position;
+        Vector3 ballTarget = ball.position + oppToBall * ballRadiusOffset - transform.position;
         ballTarget.Normalize();
         return ballTarget;
     }
 
-    // Gets the target of a Transform but is flat.
-    private Vector3 TargetThis(Transform target)
+    // Gets the flat direction from this cow to a Transform.
+    private Vector3 FlatDirectionTo(Transform target)
     {
         Vector3 direction = target.position - transform.position;
         // Flattening keeps ball height out of the heading used for speed scaling.
@@ -209,8 +209,8 @@ public class BotCowBehaviour : MonoBehaviour
     private bool IsBallAirborne()
     {
         RaycastHit hit;
-        bool ballCollider = Physics.Raycast(ball.position, Vector3.down, out hit, float.PositiveInfinity, groundLayer);
+        bool groundBelowBall = Physics.Raycast(ball.position, Vector3.down, out hit, float.PositiveInfinity, groundLayer);
         // Counts as airborne with no ground below, or at 8 or more units above it.
-        return !ballCollider || hit.distance >= 8;
+        return !groundBelowBall || hit.distance >= 8;
     }
 }
