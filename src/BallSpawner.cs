@@ -34,7 +34,7 @@ public class BallSpawner : MonoBehaviour
 
     public void ResetBall()
     {
-        Destroy(ball.gameObject);
+        Destroy(ball);
         SpawnBall();
     }
 }

@@ -37,7 +37,7 @@ public class HerdSpawner : MonoBehaviour
     public void SpawnHerd(CowController cow)
     {
         // The cowbell is spent before the herd spawns.
-        cow.GetComponent<CowController>().hasCowbell = false;
+        cow.hasCowbell = false;
         herdSpawnAudio.Play();
         StartCoroutine(SpawnCow());
     }
@@ -80,9 +80,9 @@ public class HerdSpawner : MonoBehaviour
 
         illusoryCows.Clear();
         // Spheres are detached from their cows, so they need their own destroy pass.
-        foreach (GameObject cow in illusoryCowBalls)
+        foreach (GameObject cowBall in illusoryCowBalls)
         {
-            Destroy(cow);
+            Destroy(cowBall);
         }
 
         illusoryCowBalls.Clear();

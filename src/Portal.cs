@@ -12,7 +12,7 @@ public class Portal : MonoBehaviour
     {
         if (!CowManager.Instance.AIEnabled)
         {
-            transform.LookAt(CowManager.Instance.cows[0].transform.GetChild(0).gameObject.transform);
+            transform.LookAt(CowManager.Instance.cows[0].transform.GetChild(0));
         }
         if (currentTime < timer)
         {
